@@ -12,6 +12,7 @@ namespace hGenNameSpace
         elementMissing = 0x0004,
         attributeMissing = 0x0008,
         attributeValueDif = 0x0010,
-        elementMismatch = 0x0020
+        elementMismatch = 0x0020,
+        elementExtra = 0x0040
     };
 }

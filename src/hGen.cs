@@ -148,7 +148,7 @@ Cns.singleLine(),
 };
             Cns.cmdLn = new CommandLine(1, 1, Cns.CmdLnHelpOption.OnError);
             Cns.cmdLn.DefineFlagArg("b", "the assembly build number", false, false, true, true, buildNumArgHandler);
-            Cns.cmdLn.DefineSimpleArg(false, true, 0, "Configuration File", configArgHandler);
+            Cns.cmdLn.DefineFlagArg("c", "the configuration file", false, false, true, true, configArgHandler);
 
             // If command-line args are okay, then read the configuration file.
             if (getDefaultConfigFile() && Cns.cmdLn.ParseArgs(ref args) && PrepareOutputFolders())
