@@ -342,7 +342,7 @@ XmlNode aChild, dChild;
     {
      // The assembly side is exhausted, so every remaining listed child in the doc source is
      // reported as extra.
-     while ((j = nextListedNode(j + 1, srcChildren, children)) >= 0)
+     for (; (j = nextListedNode(j, srcChildren, children)) >= 0; ++j)
       postChange(diffType.elementExtra, rp, xPath, srcChildren[j].Name, null, null);
      break;
     }
