@@ -23,7 +23,9 @@
       <xsl:for-each select="@*[name() != 'name']">
         <dd><xsl:value-of select="concat(name(), ' = ', .)"/></dd>
       </xsl:for-each>
-      <dd><xsl:apply-templates select="*"/></dd>
+      <xsl:if test="*">
+        <dd><xsl:apply-templates select="*"/></dd>
+      </xsl:if>
     </dl>
   </xsl:template>
 </xsl:stylesheet>
